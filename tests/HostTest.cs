@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from an empty scene, a fixed seed and its own PlayerPrefs file.</summary>
+public abstract class HostTest
+{
+    protected HostTest()
+    {
+        Host.Clear();
+        UnityEngine.Random.InitState(3);
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"));
+    }
+
+    protected static void Run(float seconds, Action eachFrame = null)
+    {
+        for (float t = 0; t < seconds; t += Program.DeltaTime)
+        {
+            Host.Frame(Program.DeltaTime);
+            eachFrame?.Invoke();
+        }
+    }
+
+    protected static string Capture(Action action)
+    {
+        var previous = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(previous);
+        }
+        return output.ToString();
+    }
+}
