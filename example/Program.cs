@@ -36,15 +36,16 @@ public static class Program
             Host.Frame(DeltaTime);
             if (frame % 32 == 0 || ended)
                 Console.WriteLine(FormattableString.Invariant(
-                    $"[{Time.time,5:F1}s] heat {scene.nest.CurrentTemperature,5:F1}  eggs {Live<Egg>()}  mobs {Live<BaseMob>()}  sounds {Resources.FindObjectsOfTypeAll<AudioSource>().Count(s => s.isPlaying)}"));
+                    $"[{Time.time,5:F1}s] heat {scene.nest.CurrentTemperature,5:F1}  eggs {Live<Egg>().Length}  mobs {Live<BaseMob>().Length}  sounds {Resources.FindObjectsOfTypeAll<AudioSource>().Count(s => s.isPlaying)}"));
         }
         Console.WriteLine(ended ? "Match ended." : "Time is up.");
         return 0;
     }
 
-    static int Live<T>() where T : Component
+    /// <summary>The components of that type in the running scene, prefabs left out.</summary>
+    public static T[] Live<T>() where T : Component
     {
-        return Resources.FindObjectsOfTypeAll<T>().Count(c => c.gameObject.activeInHierarchy);
+        return Resources.FindObjectsOfTypeAll<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
     }
 
     public static Scene BuildScene()

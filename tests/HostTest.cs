@@ -15,12 +15,14 @@ public abstract class HostTest
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"));
     }
 
-    protected static void Run(float seconds, Action eachFrame = null)
+    /// <summary>Runs frames for the time given, or until the condition holds after a frame.</summary>
+    protected static void Run(float seconds, Func<bool> until = null)
     {
         for (float t = 0; t < seconds; t += Program.DeltaTime)
         {
             Host.Frame(Program.DeltaTime);
-            eachFrame?.Invoke();
+            if (until != null && until())
+                return;
         }
     }
 
