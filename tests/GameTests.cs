@@ -176,7 +176,7 @@ public class GameTests : HostTest
         Assert.InRange(shots.Values.Last() - shots.Values.First(), 1.3f, 1.5f);
         Assert.Equal(stoppedAt, mob.transform.position);
         Run(3, () => shots.Keys.First() == null);
-        Assert.True(Live<Egg>().Length <= 4);
+        Assert.Equal(4, Live<Egg>().Length);
 
         scene.nest.transform.position = new Vector3(-20, 0, 0);
         Run(0.5f);

@@ -78,9 +78,9 @@ namespace UnityEngine
         public bool loop;
         public float spatialBlend;
         bool paused;
+        float time;
 
         public bool isPlaying { get; private set; }
-        public float time { get; private set; }
 
         public void Play()
         {
@@ -178,7 +178,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
     }

@@ -27,12 +27,7 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            foreach (var b in Running())
-                if (!b.started && b)
-                {
-                    b.started = true;
-                    Send(b, "Start");
-                }
+            Each("Start");
             Each("Update");
             foreach (var c in coroutines.ToArray())
                 Resume(c);
@@ -76,11 +71,15 @@ namespace UnityEngine
             return objects.OfType<MonoBehaviour>().Where(b => b.awake && b.gameObject.activeInHierarchy).ToArray();
         }
 
+        /// <summary>Start goes to the behaviours not yet started, the other messages to the started ones.</summary>
         static void Each(string message)
         {
             foreach (var b in Running())
-                if (b.started && b && b.gameObject.activeInHierarchy)
+                if (b && b.gameObject.activeInHierarchy && b.started == (message != "Start"))
+                {
+                    b.started = true;
                     Send(b, message);
+                }
         }
 
         /// <summary>Runs the message declared by the most derived class, private ones included.</summary>

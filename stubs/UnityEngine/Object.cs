@@ -213,17 +213,11 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
@@ -242,7 +236,7 @@ namespace UnityEngine
             set { localPosition = parentTransform ? parentTransform.InverseTransformPoint(value) : value; }
         }
 
-        public Quaternion rotation
+        internal Quaternion rotation
         {
             get { return parentTransform ? parentTransform.rotation * localRotation : localRotation; }
         }
@@ -257,13 +251,13 @@ namespace UnityEngine
             get { return rotation * Vector3.forward; }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             var local = localRotation * Vector3.Scale(localScale, point) + localPosition;
             return parentTransform ? parentTransform.TransformPoint(local) : local;
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             if (parentTransform)
                 point = parentTransform.InverseTransformPoint(point);
