@@ -80,7 +80,7 @@ public class BaseMob : MonoBehaviour
 
                 if (useLookAt)
                     transform.LookAt(target);
-                else
+                else if (animator != null)
                 {
                     var animTransform = animator.transform;
                     var newScale = animTransform.localScale;
@@ -143,6 +143,7 @@ public class BaseMob : MonoBehaviour
         yield return new WaitUntil(AttackAnimationTimeToSound);
         if (stats.attackSounds.Length > 0) Managers.Audio.AudioManager.instance.PlayAudioClip(stats.attackSounds[Random.Range(0, stats.attackSounds.Length)]);
         yield return new WaitUntil(AttackAnimationEnded);
+        if (dieCoroutine != null) yield break;
         if (target != null)
         {
             var nest = target.GetComponent<Nest>();
@@ -151,7 +152,7 @@ public class BaseMob : MonoBehaviour
         }
         yield return new WaitForSeconds(.1f);
         // The mob dies after its single attack instead of attacking again.
-        StartCoroutine(Die());
+        if (dieCoroutine == null) dieCoroutine = StartCoroutine(Die());
     }
 
     bool AttackAnimationEnded()

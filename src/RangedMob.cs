@@ -59,10 +59,13 @@ public class RangedMob : BaseMob
             pos.z += moveZ;
             transform.position = pos;
 
-            var animTransform = animator.transform;
-            var newScale = animTransform.localScale;
-            newScale.x = dist.x > 0 ? -1 : 1;
-            animTransform.localScale = newScale;
+            if (animator != null)
+            {
+                var animTransform = animator.transform;
+                var newScale = animTransform.localScale;
+                newScale.x = dist.x > 0 ? -1 : 1;
+                animTransform.localScale = newScale;
+            }
         }
     }
 
@@ -89,9 +92,9 @@ public class RangedMob : BaseMob
     {
         if (animator != null)
         {
-            // Fires once the attack clip passes 0.353 of its length. With no animator it fires
-            // immediately.
-            return animator.GetCurrentAnimatorStateInfo(0).IsName("attack") && animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.353;
+            // Fires once the attack clip passes normalizedTimeForSoundInAnim. With no animator it
+            // fires immediately.
+            return animator.GetCurrentAnimatorStateInfo(0).IsName("attack") && animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= stats.normalizedTimeForSoundInAnim;
         }
         return true;
     }

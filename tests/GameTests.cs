@@ -127,6 +127,9 @@ public class GameTests : HostTest
         Assert.Equal(1, mob.animator.transform.localScale.x);
 
         var heard = new HashSet<string>();
+        Run(10, () => { heard.UnionWith(Sounds()); return mob.animator.GetCurrentAnimatorStateInfo(0).IsName("death"); });
+        mob.TakeDamage(10);
+        Assert.Single(Sounds(), s => s.StartsWith("Death_"));
         Run(10, () => { heard.UnionWith(Sounds()); return mob == null; });
         Assert.True(mob == null);
         Assert.Equal(4, Live<Egg>().Length);
@@ -182,5 +185,19 @@ public class GameTests : HostTest
         Run(0.5f);
         Assert.True(mob.transform.position.x < stoppedAt.x);
         Assert.True(mob.animator.GetBool("walk"));
+    }
+
+    [Fact]
+    public void MobsWithoutAnAnimatorStillWalkToTheNest()
+    {
+        scene.melee.animator = scene.ranged.animator = null;
+        var wave = scene.spawner.Waves[0];
+        (wave.Delay, wave.Randomize) = (0, false);
+        wave.SpawnPoints.RemoveAt(0);
+        wave.SpawnInfos[0].BaseCount = 1;
+        scene.spawner.Waves[1].Delay = 1000;
+        Run(1);
+        Assert.Equal(2, Live<BaseMob>().Length);
+        Assert.All(Live<BaseMob>(), m => Assert.True(m.transform.position.x < 6.5f));
     }
 }
