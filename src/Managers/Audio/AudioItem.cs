@@ -13,10 +13,6 @@ namespace Managers.Audio
         public float volume = 1;
         public float pitch = 1;
 
-        public AudioItem()
-            {
-            }
-
         public AudioItem(AudioClip clip, AudioChannelPopup channel, float volume, float pitch)
             {
             this.clip = clip;
