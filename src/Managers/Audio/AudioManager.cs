@@ -100,8 +100,7 @@ namespace Managers.Audio
             // Pool factory: each instance is a new GameObject with an AudioSource and an
             // AudioObject.
             var go = new GameObject(AudioManagerData.instance.audioPrefabName, typeof(AudioSource));
-            var script = go.AddComponent<AudioObject>();
-            return script;
+            return go.AddComponent<AudioObject>();
             }
 
         public List<AudioObject> GetSourceListForChannel(int index)
@@ -136,7 +135,7 @@ namespace Managers.Audio
             // if channel has singleton, then stop other sounds
             if (channelData.isSingleTrack)
                 {
-                List<Managers.Audio.AudioObject> sources = GetSourceListForChannel(item.channel.channelIndex);
+                List<AudioObject> sources = GetSourceListForChannel(item.channel.channelIndex);
 
                 if (sources.Count > 0)
                     {
@@ -248,8 +247,8 @@ namespace Managers.Audio
         /// </summary>
         public static void ReleaseCurrentAudioObject()
             {
-            Singleton<AudioManager>.instance.GetSourceListForChannel(currentSource.channelIndex).Remove(currentSource);
-            Singleton<AudioManager>.instance.audioPool.ReleaseInstance(currentSource);
+            instance.GetSourceListForChannel(currentSource.channelIndex).Remove(currentSource);
+            instance.audioPool.ReleaseInstance(currentSource);
             }
 
 
@@ -269,7 +268,7 @@ namespace Managers.Audio
             {
             AudioItem item;
             // An unknown key logs a warning and returns null.
-            bool success = Singleton<AudioManager>.instance.libraryDict.TryGetValue(keyName, out item);
+            bool success = instance.libraryDict.TryGetValue(keyName, out item);
             if (!success)
                 {
                 Debug.LogWarning("Sound \"" + keyName + "\" not found in library!");
@@ -296,7 +295,7 @@ namespace Managers.Audio
         public AudioObject FadeInAudioClip(string keyName, float fadeTime)
             {
             AudioItem item;
-            bool success = Singleton<AudioManager>.instance.libraryDict.TryGetValue(keyName, out item);
+            bool success = instance.libraryDict.TryGetValue(keyName, out item);
             if (!success)
                 {
                 Debug.LogWarning("Sound \"" + keyName + "\" not found in library!");
