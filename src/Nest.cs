@@ -69,8 +69,8 @@ public class Nest : MonoBehaviour
 
             newEgg.transform.localPosition = newPos;
 
-            var egg = newEgg.GetComponentInChildren<SpriteRenderer>();
-            egg.transform.Rotate(Vector3.forward, Random.Range(-randomRotation, randomRotation));
+            var eggSprite = newEgg.GetComponentInChildren<SpriteRenderer>();
+            eggSprite.transform.Rotate(Vector3.forward, Random.Range(-randomRotation, randomRotation));
 
             instantiatedEggs.Add(newEgg);
         }
