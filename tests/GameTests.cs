@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Program;
 
 /// <summary>Runs the example's scene: the nest at the origin, spawn points Left (-7, 0, 3) and Right (7, 0, -3).</summary>
 public class GameTests : HostTest
@@ -14,11 +15,6 @@ public class GameTests : HostTest
     {
         scene = Program.BuildScene();
         scene.game.MatchEnded += () => ended = true;
-    }
-
-    static T[] Live<T>() where T : Component
-    {
-        return Program.Live<T>();
     }
 
     static IEnumerable<string> Sounds()
